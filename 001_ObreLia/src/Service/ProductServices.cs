@@ -1,0 +1,71 @@
+using Newtonsoft.Json;
+using ObreLia.Helper;
+using ObreLia.Models;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace ObreLia.Service
+{
+    /// <summary>
+    /// Wraps the product endpoints; GetStringAsync throws on a non-success status and none of these
+    /// methods catch it.
+    /// </summary>
+    public class ProductServices
+    {
+        public async Task<List<ProductsModel>> GetProduct(String ProductId, String PersonId, String EventId)
+        {
+            List<ProductsModel> products = new List<ProductsModel>();
+            String url = string.Format("{0}GetProduct?ProductId={1}&PersonId={2}&EventId={3}",
+                Constant.UrlGeneralService, ProductId, PersonId, EventId);
+            using (var Client = new HttpClient())
+            {                                 
+                products = JsonConvert.DeserializeObject<List<ProductsModel>>(await Client.GetStringAsync(url));               
+            }
+            return products;            
+        }
+
+        public async Task<List<ProductsModel>> GetProductPersonByPersonId(String PersonId, String EventId)
+        {
+            List<ProductsModel> results = new List<ProductsModel>();
+            //declaramos la url a utlizar
+            String url = string.Format("{0}GetProductPersonByPersonId?PersonId={1}&EventId={2}",
+                Constant.UrlGeneralService, PersonId, EventId);
+            using (var Client = new HttpClient())
+            {
+                results = JsonConvert.DeserializeObject<List<ProductsModel>>(await Client.GetStringAsync(url));
+            }
+            return results;
+        }
+
+        /// <summary>
+        /// Assigning a product uses a GET with ids in the query string.
+        /// </summary>
+        public async Task<Response> AddProductPerson(string ProductId, string PersonId, string EventId)
+        {
+            Response products = new Response();
+            //declaramos la url a utlizar
+            String url = string.Format("{0}AddProductPerson?ProductId={1}&PersonId={2}&EventId={3}",
+                Constant.UrlGeneralService, ProductId, PersonId, EventId);
+            using (var httpClient = new HttpClient())
+            {
+                products = JsonConvert.DeserializeObject<Response>(await httpClient.GetStringAsync(url));
+            }
+            return products;
+        }
+
+        public async Task<Response> DeleteProductPerson(string ProductPersonId, string EventId)
+        {
+            Response result = new Response();
+            //declaramos la url a utlizar
+            String url = string.Format("{0}DeleteProductPerson?ProductPersonId={1}&EventId={2}",
+                Constant.UrlGeneralService, ProductPersonId, EventId);
+            using (var httpClient = new HttpClient())
+            {
+                result = JsonConvert.DeserializeObject<Response>(await httpClient.GetStringAsync(url));
+            }
+            return result;
+        }
+    }
+}
