@@ -80,7 +80,7 @@ namespace ObreLia
         /// </summary>
         void ViewCell_Tapped(object sender, System.EventArgs e)
         {
-            var cell = (ViewCell)sender;
+            var cell = (Xamarin.Forms.ViewCell)sender;
             if (cell.View != null) 
             {
                 cell.View.BackgroundColor = Color.White;

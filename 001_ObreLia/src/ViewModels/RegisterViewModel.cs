@@ -249,7 +249,7 @@ namespace ObreLia.ViewModels
                             }
 
                             byte[] imageArray = null;
-                            imageArray = FilesHelper.ReadFully(file.GetStream());
+                            imageArray = SignaturePadPage.ReadFully(file.GetStream());
                             var path = DependencyService.Get<IResize>().ResizeImage(imageArray, 0f, 0f);
                             model.PhotoID = path;
                         }
