@@ -155,7 +155,7 @@ namespace Xamarin.Forms.Platform.Android
                     else text.AppendLine(indent + label.Text);
                     return;
                 case Entry entry:
-                    Line($"{entry.Placeholder}: {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}", t => entry.Text = t ?? "", indent);
+                    Line($"{entry.Placeholder ?? "Texto"}: {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}", t => entry.Text = t ?? "", indent);
                     return;
                 case SearchBar search:
                     Line($"{search.Placeholder} {search.Text}", t =>

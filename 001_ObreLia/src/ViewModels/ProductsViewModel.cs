@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Xamarin.Forms;
 using ObreLia.Helper;
 using ObreLia.Models;
@@ -24,6 +25,7 @@ namespace ObreLia.ViewModels
         private DialogService dialogService;
         private CheckConnection checkConnection;
         private bool Busy;
+        private string _customersFilter;
         #endregion
 
         #region Properties
@@ -38,12 +40,19 @@ namespace ObreLia.ViewModels
             set { Busy = value; OnPropertyChanged("IsBusy"); }
         }
 
+        public string CustomersFilter
+        {
+            get => _customersFilter;
+            set { _customersFilter = value; OnPropertyChanged("CustomersFilter"); }
+        }
+
         #endregion
 
         #region Commands
 
         public Command AddProductCommand { get; private set; }
         public Command DeleteProductCommand { get; private set; }
+        public Command SearchCustomerCommand { get; private set; }
 
         #endregion
 
@@ -53,6 +62,7 @@ namespace ObreLia.ViewModels
         {
             AddProductCommand = new Command(AddProductAsync);
             DeleteProductCommand = new Command(DeleteProductAsync);
+            SearchCustomerCommand = new Command(SearchCustomer);
 
             dialogService = new DialogService();
             checkConnection = new CheckConnection();
@@ -80,6 +90,23 @@ namespace ObreLia.ViewModels
                 Current = new ProductsViewModel();
             }
             return Current;
+        }
+
+        /// <summary>
+        /// Reloads both lists, keeping only the products whose name or code contains
+        /// CustomersFilter, case ignored; an empty filter keeps all.
+        /// </summary>
+        private void SearchCustomer(object obj)
+        {
+            LoadProductsAsync();
+            LoadMyProductsAsync();
+        }
+
+        private bool MatchesFilter(ProductsModel product)
+        {
+            return string.IsNullOrEmpty(CustomersFilter)
+                || (product.Name ?? "").IndexOf(CustomersFilter, StringComparison.OrdinalIgnoreCase) >= 0
+                || (product.Code ?? "").IndexOf(CustomersFilter, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         private async void DeleteProductAsync(object obj)
@@ -193,7 +220,7 @@ namespace ObreLia.ViewModels
                     // person and event.
                     var list = await productServices.GetProduct(Constant.AllData, Settings.PersonId, Settings.EventId);
 
-                    foreach (var product in list)
+                    foreach (var product in list.Where(MatchesFilter))
                     {
                         ListProducts.Add(product);
                     }
@@ -232,7 +259,7 @@ namespace ObreLia.ViewModels
                     ProductServices productServices = new ProductServices();
                     var list = await productServices.GetProductPersonByPersonId(Settings.PersonId, Settings.EventId);
 
-                    foreach (var product in list)
+                    foreach (var product in list.Where(MatchesFilter))
                     {
                         MyListProducts.Add(product);
                     }
