@@ -62,7 +62,7 @@ namespace Xamarin.Forms.Platform.Android
         public void Input(string line)
         {
             line = line.Trim();
-            if (Forms.Alerts.Count > 0)
+            if (Render().StartsWith("** "))
             {
                 Forms.Answer(line.Equals("s", StringComparison.OrdinalIgnoreCase) || line.Equals("si", StringComparison.OrdinalIgnoreCase));
             }
@@ -80,7 +80,6 @@ namespace Xamarin.Forms.Platform.Android
             }
             else if (line.Length > 0)
             {
-                Render();
                 var parts = line.Split(new[] { ' ' }, 2);
                 actions[int.Parse(parts[0]) - 1](parts.Length > 1 ? parts[1] : null);
             }
