@@ -31,13 +31,18 @@ namespace ObreLia.Tests
         {
             StopService();
             Service = service;
-            Service.StartAsync().GetAwaiter().GetResult();
+            Task.Run(() => Service.StartAsync()).GetAwaiter().GetResult();
         }
 
         protected void StopService()
         {
-            Service?.StopAsync().GetAwaiter().GetResult();
-            Service?.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            if (Service == null) return;
+            // On a worker thread: the test thread's context is the app's, which nothing pumps here.
+            Task.Run(async () =>
+            {
+                await Service.StopAsync();
+                await Service.DisposeAsync();
+            }).GetAwaiter().GetResult();
             Service = null;
         }
 

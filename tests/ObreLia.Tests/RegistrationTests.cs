@@ -71,6 +71,29 @@ namespace ObreLia.Tests
         }
 
         [Fact]
+        public void RepeatedIdIsRefusedAndTheFormStays()
+        {
+            LogIn(eventCode: "200");
+            Keys("79");
+            Do("s");
+            Type("Identificación", "2001");
+            foreach (var (field, value) in new[] { ("Tipo Documento", "PASAPORTE"), ("Nombres", "Ana"), ("Apellidos", "Paz"), ("Especialidad", "pediatra"), ("Dirección Email", "a@b.example"), ("Número de Celular", "300") })
+                Type(field, value);
+            Tap("Siguiente");
+            Assert.Equal("** Confirmación: Ocurrio un error [Aceptar]", Do("s"));
+            Assert.Contains("REGISTRO NUEVO", Do(""));
+            Assert.Equal("Lucía", (string)Get("GetPersonByIdentification?Identification=2001&EventId=200")["Names"]);
+        }
+
+        [Fact]
+        public void SearchWithoutTheServiceSaysThereIsNoConnection()
+        {
+            LogIn();
+            StopService();
+            Assert.Equal("** Error: No hay conexion a internet [Aceptar]", Keys("1002"));
+        }
+
+        [Fact]
         public void PointOfSaleIsRequiredWhenTheEventHasThem()
         {
             LogIn();
