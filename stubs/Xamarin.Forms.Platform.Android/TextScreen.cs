@@ -62,7 +62,8 @@ namespace Xamarin.Forms.Platform.Android
         public void Input(string line)
         {
             line = line.Trim();
-            if (Render().StartsWith("** "))
+            Render();
+            if (Forms.Alerts.Count > 0)
             {
                 Forms.Answer(line.Equals("s", StringComparison.OrdinalIgnoreCase) || line.Equals("si", StringComparison.OrdinalIgnoreCase));
             }
