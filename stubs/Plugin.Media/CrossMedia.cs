@@ -40,7 +40,7 @@ namespace Plugin.Media
 
 namespace Plugin.Media.Abstractions
 {
-    public enum PhotoSize { Small, Medium, Large, Full }
+    public enum PhotoSize { Small }
 
     public class StoreCameraMediaOptions
     {
