@@ -46,6 +46,9 @@ namespace ObreLia.Tests
             Service = null;
         }
 
+        /// <summary>Replaces the service with one that answers every call with 404, so calls fail while the connection check passes.</summary>
+        protected void FailService() => StartService(WebApplication.Create(new[] { "--urls=http://localhost:5080" }));
+
         public void Dispose()
         {
             StopService();

@@ -55,7 +55,20 @@ namespace ObreLia.Tests
             Assert.Equal("** Confirmación: Producto agregado correctamente [Aceptar]", Do("s"));
             Do("");
             Assert.Contains("Presartan 50 mg | Tipo: Muestra médica | Codigo: MM-02", Do("tab 2"));
+            Assert.DoesNotContain("Presartan", Do("tab 1"));
             Assert.Single(Get("GetProductPersonByPersonId?PersonId=1&EventId=100"));
+        }
+
+        [Fact]
+        public void LookupAndDeliveryFailingOnTheServerAskToTryAgain()
+        {
+            OpenProducts();
+            FailService();
+            Tap("Presartan", "Entregar");
+            Assert.Equal("** error: Ocurrio un error entregando el producto [Aceptar]", Do("s"));
+            Assert.DoesNotContain("Por favor espere", Do("", "back"));
+            Assert.Equal("** Error: Ocurrio un error intenta de nuevo [Aceptar]", Keys("1001"));
+            Assert.DoesNotContain("Por favor espere", Do(""));
         }
 
         [Fact]

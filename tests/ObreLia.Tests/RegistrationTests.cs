@@ -94,6 +94,15 @@ namespace ObreLia.Tests
         }
 
         [Fact]
+        public void SearchFailingOnTheServerAsksToTryAgain()
+        {
+            LogIn();
+            FailService();
+            Assert.Equal("** Error: Ocurrio un error intenta de nuevo [Aceptar]", Keys("1002"));
+            Assert.DoesNotContain("Por favor espere", Do(""));
+        }
+
+        [Fact]
         public void PointOfSaleIsRequiredWhenTheEventHasThem()
         {
             LogIn();

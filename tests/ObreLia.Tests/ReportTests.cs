@@ -46,6 +46,16 @@ namespace ObreLia.Tests
         }
 
         [Fact]
+        public void ReportFailingToLoadAsksToTryAgain()
+        {
+            LogIn();
+            Do("menu");
+            FailService();
+            Assert.Equal("** Error: Ocurrio un error intenta de nuevo [Aceptar]", Tap("Reportes"));
+            Assert.DoesNotContain("Por favor espere", Do(""));
+        }
+
+        [Fact]
         public void ResizeKeepsASideGivenAsZeroAndGivesJpeg()
         {
             using var bitmap = new SKBitmap(64, 40);

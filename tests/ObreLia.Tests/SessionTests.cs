@@ -53,7 +53,7 @@ namespace ObreLia.Tests
         public void LoginWithoutRememberStartsAtLoginAgain()
         {
             LogIn();
-            Assert.False(Stored.ContainsKey("IsRemembered"));
+            Assert.False(Stored.Value<bool>("IsRemembered"));
             Assert.StartsWith("== Ingreso ==", StartApp());
         }
 

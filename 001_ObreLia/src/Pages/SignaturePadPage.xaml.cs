@@ -122,12 +122,14 @@ namespace ObreLia.Pages
             // still be rejected even though the pad produced an image.
             if (stream == null || stream.Length <= 800)
             {
+                stream?.Dispose();
                 await this.dialogService.ShowMessage("Error", "Debe ingresar una firma valida");
                 return;
             }
             // The stream is copied into a byte array before it is stored, because the view model's
             // Signature property holds bytes rather than a stream.
             byte[] data = ReadFully(stream);
+            stream.Dispose();
             this.registerViewModel.Signature = data;
             // This runs only after both gates above have passed, so the command always receives a
             // signature that passed the size check.

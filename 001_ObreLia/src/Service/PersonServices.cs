@@ -3,6 +3,7 @@ using ObreLia.Helper;
 using ObreLia.Models;
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -63,10 +64,10 @@ namespace ObreLia.Service
         {
             Response respond = new Response();
 
-            // Names and company go unescaped into the query string, so spaces, & or # in them
-            // alter the request.
+            // Names and company are escaped, so spaces, & or # in them reach the service as typed.
             String url = string.Format("{0}AddPerson?Identification={1}&Names={2}&Surnames={3}&Company={4}&EventId={5}",
-                Constant.UrlGeneralService, Identification, Names, Surnames, Company, EventId);
+                Constant.UrlGeneralService, Identification, WebUtility.UrlEncode(Names),
+                WebUtility.UrlEncode(Surnames), WebUtility.UrlEncode(Company), EventId);
 
             using (var httpClient = new HttpClient())
             {

@@ -9,8 +9,8 @@ using System.Threading.Tasks;
 namespace ObreLia.Service
 {
     /// <summary>
-    /// Wraps the product endpoints; GetStringAsync throws on a non-success status and none of these
-    /// methods catch it.
+    /// Wraps the product endpoints; GetStringAsync throws on a non-success status, which the two
+    /// list calls pass on and the add and delete calls turn into code 2.
     /// </summary>
     public class ProductServices
     {
@@ -48,9 +48,16 @@ namespace ObreLia.Service
             //declaramos la url a utlizar
             String url = string.Format("{0}AddProductPerson?ProductId={1}&PersonId={2}&EventId={3}",
                 Constant.UrlGeneralService, ProductId, PersonId, EventId);
-            using (var httpClient = new HttpClient())
+            try
             {
-                products = JsonConvert.DeserializeObject<Response>(await httpClient.GetStringAsync(url));
+                using (var httpClient = new HttpClient())
+                {
+                    products = JsonConvert.DeserializeObject<Response>(await httpClient.GetStringAsync(url));
+                }
+            }
+            catch (Exception ex)
+            {
+                return new Response { Code = 2, Message = ex.Message };
             }
             return products;
         }
@@ -61,9 +68,16 @@ namespace ObreLia.Service
             //declaramos la url a utlizar
             String url = string.Format("{0}DeleteProductPerson?ProductPersonId={1}&EventId={2}",
                 Constant.UrlGeneralService, ProductPersonId, EventId);
-            using (var httpClient = new HttpClient())
+            try
             {
-                result = JsonConvert.DeserializeObject<Response>(await httpClient.GetStringAsync(url));
+                using (var httpClient = new HttpClient())
+                {
+                    result = JsonConvert.DeserializeObject<Response>(await httpClient.GetStringAsync(url));
+                }
+            }
+            catch (Exception ex)
+            {
+                return new Response { Code = 2, Message = ex.Message };
             }
             return result;
         }

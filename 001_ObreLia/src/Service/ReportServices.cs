@@ -40,7 +40,7 @@ namespace ObreLia.Service
                 String url = string.Format("{0}SendReportEmail?EventId={1}&Email={2}",
                     Constant.UrlGeneralService,
                     EventId,
-                    Email);
+                    System.Net.WebUtility.UrlEncode(Email));
 
                 using (var Client = new System.Net.Http.HttpClient())
                 {

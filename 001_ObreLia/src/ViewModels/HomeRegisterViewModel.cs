@@ -36,7 +36,7 @@ namespace ObreLia.ViewModels
             dialogService = new DialogService();
             checkConnection = new CheckConnection();
             // Any failure loading points of sale is swallowed, so the page still opens; ListData
-            // is then left as it was before this call.
+            // is then left empty, so no earlier event's points of sale carry over.
             try
             {
                 if (Settings.Evlano)
@@ -52,7 +52,7 @@ namespace ObreLia.ViewModels
                     RegisterViewModel.ListData = new List<PuntoDeVentaModel>();
                 }
             }
-            catch (Exception) { }   
+            catch (Exception) { RegisterViewModel.ListData = new List<PuntoDeVentaModel>(); }
         }
         
         #endregion
@@ -178,7 +178,8 @@ namespace ObreLia.ViewModels
                 }
                 catch (Exception)
                 {
-                    throw;
+                    IsBusy = false;
+                    await dialogService.ShowMessage("Error", "Ocurrio un error intenta de nuevo");
                 }
             }
             else

@@ -105,12 +105,17 @@ namespace ObreLia.ViewModels
                     Settings.SystemUser = User;
 
                     // Password and date are stored only when "remember" is checked; an unchecked
-                    // login leaves any earlier stored values as they were.
+                    // login forgets any earlier stored password.
                     if (IsRemembered)
                     {
                         Settings.Password = Password;
                         Settings.IsRemembered = true;
                         Settings.Date = DateTime.Now.ToString();
+                    }
+                    else
+                    {
+                        Settings.Password = string.Empty;
+                        Settings.IsRemembered = false;
                     }
                     IsBusy = false;
                     // Replacing MainPage drops the login page from navigation instead of pushing

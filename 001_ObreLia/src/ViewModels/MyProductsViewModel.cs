@@ -99,7 +99,7 @@ namespace ObreLia.ViewModels
         }
 
         /// <summary>
-        /// Clears and refills MyListProducts for Settings.PersonId; exceptions are swallowed,
+        /// Clears and refills MyListProducts for Settings.PersonId; an exception shows an error,
         /// leaving the list as it was before.
         /// </summary>
         private async void LoadProductsAsync()
@@ -135,6 +135,7 @@ namespace ObreLia.ViewModels
             catch (Exception)
             {
                 IsBusy = false;
+                await dialogService.ShowMessage("Error", "Ocurrio un error intenta de nuevo");
             }
         }
         #endregion

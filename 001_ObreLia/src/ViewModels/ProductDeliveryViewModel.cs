@@ -100,7 +100,8 @@ namespace ObreLia.ViewModels
                 }
                 catch (Exception)
                 {
-                    throw;
+                    IsBusy = false;
+                    await dialogService.ShowMessage("Error", "Ocurrio un error intenta de nuevo");
                 }
             }
             else

@@ -178,8 +178,8 @@ namespace ObreLia.ViewModels
 
                         if (result.Code == 1)
                         {
-                            // Only the delivered list is reloaded after an add; ListProducts is
-                            // not refreshed here.
+                            // Both lists are reloaded, so the delivered product is no longer offered.
+                            LoadProductsAsync();
                             LoadMyProductsAsync();
                             await dialogService.ShowMessage("Confirmación", "Producto agregado correctamente");
                         }
@@ -241,6 +241,7 @@ namespace ObreLia.ViewModels
             catch (Exception)
             {
                 IsBusy = false;
+                await dialogService.ShowMessage("Error", "Ocurrio un error intenta de nuevo");
             }
         }
 
@@ -277,6 +278,7 @@ namespace ObreLia.ViewModels
             catch (Exception)
             {
                 IsBusy = false;
+                await dialogService.ShowMessage("Error", "Ocurrio un error intenta de nuevo");
             }
         }
         #endregion

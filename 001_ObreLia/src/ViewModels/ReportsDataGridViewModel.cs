@@ -95,20 +95,27 @@ namespace ObreLia.ViewModels
         }
 
         private async void LoadReportsAsync() {
-            IsBusy = true;
-            ReportServices reportServices = new ReportServices();
-            var list = await reportServices.GetProductPersonReportByEventId(Settings.EventId);
-            // The non-short-circuit & still reads Count when list is null, and the loop below also
-            // needs a non-null list.
-            if (list!=null & list.Count==0)
+            try
             {
-                IsEnabled = false;
+                IsBusy = true;
+                ReportServices reportServices = new ReportServices();
+                var list = await reportServices.GetProductPersonReportByEventId(Settings.EventId);
+                // An empty report disables sending; a null one, like a failed load, shows the error.
+                if (list!=null && list.Count==0)
+                {
+                    IsEnabled = false;
+                }
+                foreach (var item in list)
+                {
+                    ListReports.Add(item);
+                }
+                IsBusy = false;
             }
-            foreach (var item in list)
+            catch (Exception)
             {
-                ListReports.Add(item);
+                IsBusy = false;
+                await dialogService.ShowMessage("Error", "Ocurrio un error intenta de nuevo");
             }
-            IsBusy = false;
         }
 
         #endregion
