@@ -116,7 +116,7 @@ namespace ObreLia.Tests
 
         /// <summary>Fixes the register form's photo draw, as a seeded random would: 1 and 5 ask for a photo.</summary>
         protected static void Draw(int number) =>
-            typeof(RegisterViewModel).GetField("aletorynotpermision", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, number);
+            typeof(RegisterViewModel).GetField("keptRandomNumber", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, number);
 
         protected static JToken Get(string method)
         {

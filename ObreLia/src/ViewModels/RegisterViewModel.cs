@@ -33,7 +33,7 @@ namespace ObreLia.ViewModels
         /// value is the number kept from an attempt that failed on camera permission or on the
         /// service.
         /// </summary>
-        private static int aletorynotpermision = 0;
+        private static int keptRandomNumber = 0;
         /// <summary>
         /// Static, so the point-of-sale list is shared by every instance and outlives the page that
         /// filled it.
@@ -124,8 +124,8 @@ namespace ObreLia.ViewModels
         }
         public List<String> GetdataList()
         {
-            List<String> host = new List<string>();
-            return host;
+            List<String> dataList = new List<string>();
+            return dataList;
         }
         #endregion
         #region commands
@@ -161,8 +161,8 @@ namespace ObreLia.ViewModels
                 }
                 // Needs Names and Surnames non-null, which the check above guarantees before
                 // ToUpper.
-                string p = $"Esta seguro de agregar a: {Environment.NewLine}{Environment.NewLine}" + $"CC: {Identification}{Environment.NewLine}" + $"Nombres: { Names.ToUpper() + " " + Surnames.ToUpper()}";
-                if (await dialogService.ShowConfirm("Confirmación", p))
+                string message = $"Esta seguro de agregar a: {Environment.NewLine}{Environment.NewLine}" + $"CC: {Identification}{Environment.NewLine}" + $"Nombres: { Names.ToUpper() + " " + Surnames.ToUpper()}";
+                if (await dialogService.ShowConfirm("Confirmación", message))
                 {
                     // With habeas data on, registration continues from the signature page with a
                     // copy of the form data; otherwise it goes straight to RegisterAsync through
@@ -222,8 +222,8 @@ namespace ObreLia.ViewModels
                 
                 // Reusing the stored draw after a failed attempt means a retry asks for the same
                 // photo decision as before.
-                int randomnumber = aletorynotpermision;
-                if (aletorynotpermision == 0)
+                int randomnumber = keptRandomNumber;
+                if (keptRandomNumber == 0)
                 {
                     randomnumber = RandomNumber();
                 }              
@@ -248,10 +248,8 @@ namespace ObreLia.ViewModels
                                 return;
                             }
 
-                            byte[] imageArray = null;
-                            imageArray = SignaturePadPage.ReadFully(file.GetStream());
-                            var path = DependencyService.Get<IResize>().ResizeImage(imageArray, 0f, 0f);
-                            model.PhotoID = path;
+                            byte[] imageArray = SignaturePadPage.ReadFully(file.GetStream());
+                            model.PhotoID = DependencyService.Get<IResize>().ResizeImage(imageArray, 0f, 0f);
                         }
                         catch (Exception ex)
                         {
@@ -262,13 +260,13 @@ namespace ObreLia.ViewModels
                             // The permission failure is recognised only by this exact message
                             // text; any other photo exception is dropped and registration
                             // continues without a photo.
-                            if (exceptionTakePhoto.Message.ToString() == "Camera permission(s) are required.")
+                            if (exceptionTakePhoto.Message == "Camera permission(s) are required.")
                             {
                                 await dialogService.ShowMessage("Error", "Debes dar permisos a la aplicacion para poder utilizar la camara, instala la aplicacion de nuevo y acepta el permiso");
                                 IsBusy = false;
                                 // Keeping the draw makes the next attempt demand the photo again
                                 // instead of drawing a new number.
-                                aletorynotpermision = randomnumber;
+                                keptRandomNumber = randomnumber;
                                 return;
                             }
                         }
@@ -282,14 +280,14 @@ namespace ObreLia.ViewModels
                     IsBusy = false;
                     Settings.Identification = Identification;
                     // Reset after success so the next attendee gets a fresh draw.
-                    aletorynotpermision = 0;
+                    keptRandomNumber = 0;
                     Application.Current.MainPage = new MasterPage();
                 }
                 else
                 {
                     await dialogService.ShowMessage("Confirmación", "Ocurrio un error");
                     IsBusy = false;
-                    aletorynotpermision = randomnumber;
+                    keptRandomNumber = randomnumber;
                     return;
                 }             
             }
@@ -337,11 +335,11 @@ namespace ObreLia.ViewModels
 
             if (file == null)
             {                
-                string p = $"Foto invalida, desea cancelar la inscripcion";
+                string message = "Foto invalida, desea cancelar la inscripcion";
 
                 // Declining cancellation retries recursively; the returned string is not read by
                 // the caller, which checks the file field instead.
-                if (!await dialogService.ShowConfirm("Confirmación", p))
+                if (!await dialogService.ShowConfirm("Confirmación", message))
                 {
                     await TakePhotoAsync();
                     
