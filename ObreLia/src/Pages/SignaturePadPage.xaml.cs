@@ -22,7 +22,6 @@ namespace ObreLia.Pages
         public SignaturePadPage(PersonModel personModelsend)
         {
             this.InitializeComponent();
-            personModel = new PersonModel();
             this.dialogService = new DialogService();
             personModel = personModelsend;
             this.BindingContext = this.registerViewModel;
@@ -44,14 +43,14 @@ namespace ObreLia.Pages
             // day/month/year, for example 05/03/2021. It is not updated when the user saves later.
             TxtDate.Text = DateTime.Now.ToString("dd/MM/yyyy");
 
-            string val1 = "Con el fin de garantizar la transparencia de las relaciones entre los actores del" +
+            string publicationText = "Con el fin de garantizar la transparencia de las relaciones entre los actores del" +
                         " sector salud y las Compañías, de conformidad con lo establecido en la Resolución 2881" +
                         " de 2018 y cualquiera que la modifique, revoque o adicione, usted autoriza en forma permanente" +
                         " al Ministerio de Salud y Protección Social (o la entidad que lo llegue a reemplazar), para que publique" +
                         " la información que sea reportada a su nombre por parte de la(s) Compañía(s) en el Registro de Transferencias" +
                         " de Valor del Sector Salud relacionada con el valor de los pagos o transferencias de valor hechas a su favor:";
 
-            string val2 = "Mediante la firma o aceptación del presente documento, Usted autoriza a Compañía Uno de Colombia S.A.," +
+            string dataProcessingText = "Mediante la firma o aceptación del presente documento, Usted autoriza a Compañía Uno de Colombia S.A.," +
                          " Compañía Dos S.A., Compañía Tres de Colombia S.A., Compañía Cuatro S.A." +
                          "identificadas con los NIT.900000001 - 1; 900000002 - 2; 900000003 - 3 y 900000004 - 4, respectivamente " +
                          "(quienes en adelante se denominarán las “Compañías”), en calidad de Responsable del tratamiento de los datos " +
@@ -91,12 +90,12 @@ namespace ObreLia.Pages
 
             // Each legal text is wrapped in a small HTML document with a UTF-8 charset, justified
             // text and a sans-serif font. The result goes to HtmlFormattedLabel, which receives
-            // the markup as its Text. val2 already contains h5, ul and br tags, so it is placed
+            // the markup as its Text. dataProcessingText already contains h5, ul and br tags, so it is placed
             // inside the paragraph as raw markup.
             string html = "<html> <head><meta charset=\"UTF-8\"><head><body  style=\"text-align: justify; font-family:Arial,Helvetica,sans-serif;\">"
-                        + string.Format("<p>{0}</p>", val2) + "</body></html>";
+                        + string.Format("<p>{0}</p>", dataProcessingText) + "</body></html>";
             string html2 = "<html> <head><meta charset=\"UTF-8\"><head><body  style=\"text-align: justify; font-family:Arial,Helvetica,sans-serif;\">"
-                       + string.Format("<p>{0}</p>", val1) + "</body></html>";
+                       + string.Format("<p>{0}</p>", publicationText) + "</body></html>";
 
             // The data-handling text goes to the first label and the publication text to the
             // second, matching the order of the headings in the XAML.
