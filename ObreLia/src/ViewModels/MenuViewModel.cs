@@ -114,10 +114,9 @@ namespace ObreLia.ViewModels
                     Application.Current.MainPage = new MasterPage();
                     break;
                 case "Cerrar":
-                    var mensaje = string.Format("¿Esta seguro de cerrar sesion?");
                     // Nothing is cleared unless the user confirms. Declining leaves the session as
                     // it was.
-                    var respuesta = await dialogService.ShowConfirm("Confirmación", mensaje);
+                    var respuesta = await dialogService.ShowConfirm("Confirmación", "¿Esta seguro de cerrar sesion?");
                     if (respuesta)
                     {
                         // Clear the stored session before showing the login screen, so the login
