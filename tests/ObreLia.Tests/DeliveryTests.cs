@@ -2,7 +2,7 @@ using Xunit;
 
 namespace ObreLia.Tests
 {
-    /// <summary>Jobs 7-10: find an attendee, deliver, delete and search products.</summary>
+    /// <summary>Find an attendee, deliver, delete and search products.</summary>
     public class DeliveryTests : AppTest
     {
         string OpenProducts(string id = "1001")

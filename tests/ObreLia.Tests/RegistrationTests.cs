@@ -3,7 +3,7 @@ using Xunit;
 
 namespace ObreLia.Tests
 {
-    /// <summary>Jobs 4-6: attendance, a new attendee, consent and signature, the ID photo.</summary>
+    /// <summary>Attendance, a new attendee, consent and signature, the ID photo.</summary>
     public class RegistrationTests : AppTest
     {
         const string Signature = "10,10 60,80 120,20 180,90;20,100 170,110";

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace ObreLia.Tests
 {
-    /// <summary>Job 11: the report and sending it by mail; the head's image resize.</summary>
+    /// <summary>The report and sending it by mail; the head's image resize.</summary>
     public class ReportTests : AppTest
     {
         string OpenReport()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ObreLia.Tests
 {
-    /// <summary>Jobs 1-3: start, log in, side menu and sign out.</summary>
+    /// <summary>Start, log in, side menu and sign out.</summary>
     public class SessionTests : AppTest
     {
         void Remembered(double hoursAgo) => File.WriteAllText(Environment.GetEnvironmentVariable("FORMS_PROPERTIES_FILE"), new JObject
