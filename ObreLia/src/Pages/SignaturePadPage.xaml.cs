@@ -90,8 +90,8 @@ namespace ObreLia.Pages
 
             // Each legal text is wrapped in a small HTML document with a UTF-8 charset, justified
             // text and a sans-serif font. The result goes to HtmlFormattedLabel, which receives
-            // the markup as its Text. dataProcessingText already contains h5, ul and br tags, so it is placed
-            // inside the paragraph as raw markup.
+            // the markup as its Text. dataProcessingText already contains h5, ul and br tags, so
+            // it is placed inside the paragraph as raw markup.
             string html = "<html> <head><meta charset=\"UTF-8\"><head><body  style=\"text-align: justify; font-family:Arial,Helvetica,sans-serif;\">"
                         + string.Format("<p>{0}</p>", dataProcessingText) + "</body></html>";
             string html2 = "<html> <head><meta charset=\"UTF-8\"><head><body  style=\"text-align: justify; font-family:Arial,Helvetica,sans-serif;\">"
